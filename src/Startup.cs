@@ -1,8 +1,13 @@
+using System.Text;
+using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.IdentityModel.Tokens;
+using GALREVAN.Identity.Business;
 
 namespace GALREVAN.UserMng.Application.Apis
 {
@@ -18,10 +23,25 @@ namespace GALREVAN.UserMng.Application.Apis
 		public void ConfigureServices(IServiceCollection services)
 		{
 			services.AddControllers();
+			services.AddApiVersioning();
+			services.AddAuthentication(JwtBearerDefaults.AuthenticationScheme).AddJwtBearer(options =>
+			{
+				options.MapInboundClaims = false;
+				options.TokenValidationParameters = new TokenValidationParameters
+				{
+					IssuerSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(Configuration["Jwt:Key"])),
+					ValidateIssuer = false,
+					ValidateAudience = false
+				};
+			});
+			services.AddDbContext<ApplicationDbContext>(options => options.UseSqlite(Configuration.GetConnectionString("Applications")));
+			services.AddScoped<IApplicationService, ApplicationService>();
 		}
 
-		public void Configure(IApplicationBuilder app, IWebHostEnvironment env)
+		public void Configure(IApplicationBuilder app, IWebHostEnvironment env, ApplicationDbContext context)
 		{
+			context.Database.EnsureCreated();
+
 			if (env.IsDevelopment())
 			{
 				app.UseDeveloperExceptionPage();
@@ -29,6 +49,7 @@ namespace GALREVAN.UserMng.Application.Apis
 
 			app.UseRouting();
 
+			app.UseAuthentication();
 			app.UseAuthorization();
 
 			app.UseEndpoints(endpoints =>
