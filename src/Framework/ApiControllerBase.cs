@@ -18,8 +18,7 @@ namespace GALREVAN.Framework.ApiUtils.Controllers
 		}
 
 		/// <summary>
-		/// Runs a job for the caller of the token and the application of the X-ApplicationId header,
-		/// answering with the status that the job's response holds
+		/// Runs a job and answers with the status that its response holds
 		/// </summary>
 		protected async Task<IActionResult> ExecuteFunction<T>(Func<RequestUser, Guid?, Task<T>> function) where T : Response
 		{
@@ -35,7 +34,7 @@ namespace GALREVAN.Framework.ApiUtils.Controllers
 			{
 				_logger.LogError(ex, "Request failed");
 
-				return BadRequest(new Response(HttpStatusCode.BadRequest, ex.Message));
+				return BadRequest(new Response { Code = HttpStatusCode.BadRequest, Message = ex.Message });
 			}
 		}
 

@@ -6,32 +6,24 @@ namespace GALREVAN.Framework.Common.Responses
 {
 	public class Response
 	{
-		public Response(HttpStatusCode code = HttpStatusCode.OK, string message = null)
+		private string _message;
+
+		public HttpStatusCode Code { get; set; } = HttpStatusCode.OK;
+
+		public string Message
 		{
-			Code = code;
-			Message = message ?? code.ToString();
+			get => _message ?? Code.ToString();
+			set => _message = value;
 		}
-
-		public HttpStatusCode Code { get; set; }
-
-		public string Message { get; set; }
 	}
 
 	public class ResponseObject<T> : Response
 	{
-		public ResponseObject(T data, HttpStatusCode code = HttpStatusCode.OK) : base(code)
-		{
-			Data = data;
-		}
-
 		public T Data { get; set; }
 	}
 
 	public class ResponseList<T> : ResponseObject<List<T>>
 	{
-		public ResponseList(List<T> data) : base(data)
-		{
-		}
 	}
 
 	public class Pagination<T>
@@ -47,29 +39,17 @@ namespace GALREVAN.Framework.Common.Responses
 
 	public class ResponsePagination<T> : ResponseObject<Pagination<T>>
 	{
-		public ResponsePagination(Pagination<T> data) : base(data)
-		{
-		}
 	}
 
 	public class ResponseUpdate : ResponseObject<Guid>
 	{
-		public ResponseUpdate(Guid id, HttpStatusCode code = HttpStatusCode.OK) : base(id, code)
-		{
-		}
 	}
 
 	public class ResponseDelete : ResponseObject<Guid>
 	{
-		public ResponseDelete(Guid id, HttpStatusCode code = HttpStatusCode.OK) : base(id, code)
-		{
-		}
 	}
 
 	public class ResponseDeleteMulti : ResponseObject<List<ResponseDelete>>
 	{
-		public ResponseDeleteMulti(List<ResponseDelete> data) : base(data)
-		{
-		}
 	}
 }

@@ -19,9 +19,6 @@ namespace GALREVAN.Identity.Business
 	{
 	}
 
-	/// <summary>
-	/// A sys application, as stored and as answered
-	/// </summary>
 	public class ApplicationModel
 	{
 		public Guid Id { get; set; }

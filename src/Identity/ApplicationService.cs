@@ -31,7 +31,7 @@ namespace GALREVAN.Identity.Business
 			_context.Applications.Add(application);
 			await _context.SaveChangesAsync();
 
-			return new ResponseObject<ApplicationModel>(application);
+			return new ResponseObject<ApplicationModel> { Data = application };
 		}
 
 		public async Task<ResponseUpdate> UpdateAsync(Guid id, ApplicationUpdateModel model, RequestUser user)
@@ -39,7 +39,7 @@ namespace GALREVAN.Identity.Business
 			var application = await _context.Applications.FindAsync(id);
 			if (application == null)
 			{
-				return new ResponseUpdate(id, HttpStatusCode.NotFound);
+				return new ResponseUpdate { Data = id, Code = HttpStatusCode.NotFound };
 			}
 
 			await CheckCodeAsync(id, model.Code);
@@ -49,7 +49,7 @@ namespace GALREVAN.Identity.Business
 			application.LastModifiedByUserId = user.UserId;
 			await _context.SaveChangesAsync();
 
-			return new ResponseUpdate(id);
+			return new ResponseUpdate { Data = id };
 		}
 
 		public async Task<ResponseDelete> DeleteAsync(Guid id, RequestUser user)
@@ -57,13 +57,13 @@ namespace GALREVAN.Identity.Business
 			var application = await _context.Applications.FindAsync(id);
 			if (application == null)
 			{
-				return new ResponseDelete(id, HttpStatusCode.NotFound);
+				return new ResponseDelete { Data = id, Code = HttpStatusCode.NotFound };
 			}
 
 			_context.Applications.Remove(application);
 			await _context.SaveChangesAsync();
 
-			return new ResponseDelete(id);
+			return new ResponseDelete { Data = id };
 		}
 
 		public async Task<ResponseDeleteMulti> DeleteManyAsync(List<Guid> listId, RequestUser user)
@@ -74,35 +74,38 @@ namespace GALREVAN.Identity.Business
 				results.Add(await DeleteAsync(id, user));
 			}
 
-			return new ResponseDeleteMulti(results);
+			return new ResponseDeleteMulti { Data = results };
 		}
 
 		public async Task<ResponseObject<ApplicationModel>> FindAsync(Guid id)
 		{
 			var application = await _context.Applications.FindAsync(id);
 
-			return new ResponseObject<ApplicationModel>(application, application == null ? HttpStatusCode.NotFound : HttpStatusCode.OK);
+			return new ResponseObject<ApplicationModel> { Data = application, Code = application == null ? HttpStatusCode.NotFound : HttpStatusCode.OK };
 		}
 
 		public async Task<ResponsePagination<ApplicationModel>> GetPageAsync(ApplicationQueryModel query)
 		{
-			return new ResponsePagination<ApplicationModel>(new Pagination<ApplicationModel>
+			return new ResponsePagination<ApplicationModel>
 			{
-				Page = query.CurrentPage,
-				Size = query.PageSize,
-				TotalCount = await Filter(query).CountAsync(),
-				Content = await Page(query).ToListAsync()
-			});
+				Data = new Pagination<ApplicationModel>
+				{
+					Page = query.CurrentPage,
+					Size = query.PageSize,
+					TotalCount = await Filter(query).CountAsync(),
+					Content = await Page(query).ToListAsync()
+				}
+			};
 		}
 
 		public async Task<ResponseList<ApplicationModel>> ListAsync(ApplicationQueryModel query)
 		{
-			return new ResponseList<ApplicationModel>(await Page(query).ToListAsync());
+			return new ResponseList<ApplicationModel> { Data = await Page(query).ToListAsync() };
 		}
 
 		public async Task<ResponseObject<bool>> IsCodeAvailableAsync(Guid id, string code)
 		{
-			return new ResponseObject<bool>(!await _context.Applications.AnyAsync(a => a.Code == code && a.Id != id));
+			return new ResponseObject<bool> { Data = !await _context.Applications.AnyAsync(a => a.Code == code && a.Id != id) };
 		}
 
 		private async Task CheckCodeAsync(Guid id, string code)
@@ -118,9 +121,7 @@ namespace GALREVAN.Identity.Business
 			return _context.Applications.Where(a => query.ParentId == null || a.ParentId == query.ParentId);
 		}
 
-		/// <summary>
-		/// Sort is +Field or -Field ('+' may come as a space from a query string); empty sorts by Code
-		/// </summary>
+		// Sort is +Field ('+' comes as a space in a query) or -Field; empty sorts by Code
 		private IQueryable<ApplicationModel> Page(ApplicationQueryModel query)
 		{
 			var field = string.IsNullOrWhiteSpace(query.Sort) ? "Code" : query.Sort.TrimStart('+', '-', ' ');
