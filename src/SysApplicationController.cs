@@ -188,6 +188,7 @@ namespace GALREVAN.UserMng.Application.Apis
 		/// <param name="sort">Sorting setting</param>
 		/// <param name="filter">Filter</param>
 		/// <returns>List of sys applications</returns>
+		[Authorize]
 		[HttpGet]
 		[ProducesResponseType(typeof(ResponseList<ApplicationModel>), StatusCodes.Status200OK)]
 		public async Task<IActionResult> GetAllAsync([FromQuery] int page = 1,

@@ -116,7 +116,8 @@ namespace BackEnd.Tests
 			Assert.Equal(HttpStatusCode.BadRequest, status);
 			Assert.Contains("Unexpected character", invalid);
 
-			var list = (await SendAsync("GET", $"?{filter}&sort=Code&page=2&size=1", client: _anonymous)).Body;
+			Assert.Equal(HttpStatusCode.Unauthorized, (await SendAsync("GET", "", null, _anonymous)).Status);
+			var list = (await SendAsync("GET", $"?{filter}&sort=Code&page=2&size=1")).Body;
 			Assert.Matches($"^{{\"data\":\\[{{\"id\":\"{second}\"[^{{]*}}\\],\"code\":200", list);
 		}
 
