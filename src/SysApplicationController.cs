@@ -38,9 +38,7 @@ namespace GALREVAN.UserMng.Application.Apis
 		{
 			return await ExecuteFunction(async (user, applicationId) =>
 			{
-				var result = await _applicationService.CreateAsync(model, user);
-
-				return result;
+				return await _applicationService.CreateAsync(model, user);
 			});
 		}
 
@@ -57,9 +55,7 @@ namespace GALREVAN.UserMng.Application.Apis
 		{
 			return await ExecuteFunction(async (user, applicationId) =>
 			{
-				var result = await _applicationService.UpdateAsync(id, model, user);
-
-				return result;
+				return await _applicationService.UpdateAsync(id, model, user);
 			});
 		}
 
@@ -75,9 +71,7 @@ namespace GALREVAN.UserMng.Application.Apis
 		{
 			return await ExecuteFunction(async (user, applicationId) =>
 			{
-				var result = await _applicationService.DeleteAsync(id, user);
-
-				return result;
+				return await _applicationService.DeleteAsync(id, user);
 			});
 		}
 
@@ -93,9 +87,7 @@ namespace GALREVAN.UserMng.Application.Apis
 		{
 			return await ExecuteFunction(async (user, applicationId) =>
 			{
-				var result = await _applicationService.DeleteManyAsync(listId, user);
-
-				return result;
+				return await _applicationService.DeleteManyAsync(listId, user);
 			});
 		}
 
@@ -111,9 +103,7 @@ namespace GALREVAN.UserMng.Application.Apis
 		{
 			return await ExecuteFunction(async (user, applicationId) =>
 			{
-				var result = await _applicationService.FindAsync(id);
-
-				return result;
+				return await _applicationService.FindAsync(id);
 			});
 		}
 
@@ -143,9 +133,7 @@ namespace GALREVAN.UserMng.Application.Apis
 				query.CurrentPage = page;
 				query.ParentId = id;
 
-				var result = await _applicationService.GetPageAsync(query);
-
-				return result;
+				return await _applicationService.GetPageAsync(query);
 			});
 		}
 
@@ -174,9 +162,7 @@ namespace GALREVAN.UserMng.Application.Apis
 				query.PageSize = size;
 				query.CurrentPage = page;
 
-				var result = await _applicationService.GetPageAsync(query);
-
-				return result;
+				return await _applicationService.GetPageAsync(query);
 			});
 		}
 
@@ -203,9 +189,7 @@ namespace GALREVAN.UserMng.Application.Apis
 				query.PageSize = size;
 				query.CurrentPage = page;
 
-				var lst = await _applicationService.ListAsync(query);
-
-				return lst;
+				return await _applicationService.ListAsync(query);
 			});
 		}
 
@@ -221,11 +205,7 @@ namespace GALREVAN.UserMng.Application.Apis
 		{
 			return await ExecuteFunction(async (user, appId) =>
 			{
-				var appIds = appId ?? user.ApplicationId;
-
-				var lst = await _applicationService.IsCodeAvailableAsync(appIds, code);
-
-				return lst;
+				return await _applicationService.IsCodeAvailableAsync(appId ?? user.ApplicationId, code);
 			});
 		}
 
@@ -242,9 +222,7 @@ namespace GALREVAN.UserMng.Application.Apis
 		{
 			return await ExecuteFunction(async (user, appId) =>
 			{
-				var lst = await _applicationService.IsCodeAvailableAsync(id, code);
-
-				return lst;
+				return await _applicationService.IsCodeAvailableAsync(id, code);
 			});
 		}
 	}
